@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component that wall-hit listeners receive.
+/// </summary>
+public class Wall : MonoBehaviour
+{
+    
+}
