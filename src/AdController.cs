@@ -1,5 +1,5 @@
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.Ads;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.Ads;
 using System;
 using UnityEngine;
 

@@ -1,8 +1,7 @@
 using System;
 using Purchasing = UnityEngine.Purchasing;
 using UnityEngine;
-using TORVEVIK.UnityToolkit._CustomAttributes;
-using TORVEVIK.UnityToolkit.Inventory;
+using OHM.UnityToolkit.Inventory;
 
 public class IAPTest : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using Purchasing = UnityEngine.Purchasing;
 using UnityEngine;
-using TORVEVIK.UnityToolkit._CustomAttributes;
-using TORVEVIK.UnityToolkit.Inventory;
+using OHM.UnityToolkit.Inventory;
 
 /// <summary>
 /// Only logs its name on start, which shows that the script ran.

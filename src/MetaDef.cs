@@ -1,4 +1,4 @@
-using TORVEVIK.UnityToolkit.Inventory;
+using OHM.UnityToolkit.Inventory;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.Inventory;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.Inventory;
 using System;
 using UnityEngine;
 

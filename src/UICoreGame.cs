@@ -346,6 +346,9 @@ public class UICoreGame : UIMenu
         var tutoStep = tutoSteps.Find(ts => ts.turn == metaGameController.coreGame.GameState.turn);
         if (tutoStep != null)
         {
+            // Clears the previous step's text and objects before the list is replaced. Otherwise they
+            // would stay active with no reference left to hide them.
+            HideTutoStep();
 
             if (tutoStep.messageLocKey != null)
             {
@@ -357,9 +360,6 @@ public class UICoreGame : UIMenu
                 tutoText.gameObject.SetActive(false);
             }
 
-            // Clears the previous step's objects before the list is replaced. Otherwise they would
-            // stay active with no reference left to hide them.
-            HideTutoStep();
             tutoObjToDisable = new List<GameObject>();
             foreach (var to in tutoStep.objects)
             {

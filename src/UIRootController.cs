@@ -1,6 +1,5 @@
 using OHM.UnityToolkit.UI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public class UIRootController : MonoBehaviour
 {

@@ -11,6 +11,8 @@ namespace UnityEngine
     public static class EngineLoop
     {
         internal static readonly List<GameObject> Objects = new List<GameObject>();
+        /// <summary>Every object of the scene, active or not, in creation order, for the host.</summary>
+        public static IReadOnlyList<GameObject> SceneObjects => Objects;
         /// <summary>ScriptableObjects made with CreateInstance, so the host can reach assets by type.</summary>
         public static readonly List<ScriptableObject> Assets = new List<ScriptableObject>();
         private static readonly List<Object> destroyQueue = new List<Object>();

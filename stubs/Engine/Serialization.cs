@@ -46,7 +46,7 @@ namespace UnityEngine
         /// <summary>A [Serializable] class or struct that is not an engine object: copied by value.</summary>
         public static bool IsPlainClass(Type t)
             => t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && !t.IsPrimitive && !t.IsEnum
-               && t != typeof(string) && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t);
+               && t != typeof(string) && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && !typeof(IList).IsAssignableFrom(t);
 
         public static object New(Type t)
             => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null

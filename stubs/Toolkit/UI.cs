@@ -125,6 +125,11 @@ namespace OHM.UnityToolkit.UI
             Display();
         }
 
+        private void Start()
+        {
+            Display();
+        }
+
         public void SetTargetValue(int value)
         {
             startValue = CurrentValue;
@@ -148,7 +153,8 @@ namespace OHM.UnityToolkit.UI
             var tmp = GetComponent<TMP_Text>();
             if (tmp != null)
                 tmp.text = s;
-            else if (GetComponent<Text>() is Text txt && txt != null)
+            var txt = GetComponent<Text>();
+            if (tmp == null && txt != null)
                 txt.text = s;
         }
     }
@@ -249,7 +255,7 @@ namespace OHM.UnityToolkit.UI
         private void LateUpdate()
         {
             if (target != null)
-                UIUtils.AlignToWorldObject(target, (RectTransform)transform);
+                UIUtils.AlignToWorldObject(target, transform as RectTransform);
         }
     }
 }

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker type for the bomb ball prefab.
+/// </summary>
+public class BadBall : SpecificBall
+{
+
+}
