@@ -141,14 +141,14 @@ public class HostCommands
     {
         foreach (var go in EngineLoop.SceneObjects.Where(g => g.transform.parent == null && g.activeInHierarchy).ToArray())
         {
-            foreach (Transform child in go.transform) Show(child, "");
+            Show(go.transform, "");
         }
     }
 
     private static void Show(Transform t, string parentPath)
     {
         if (!t.gameObject.activeInHierarchy) return;
-        string path = t.name == "Content" ? parentPath : parentPath.Length == 0 ? t.name : parentPath + "/" + t.name;
+        string path = t.name == "Content" || (t.parent == null && t.name == "Scene") ? parentPath : parentPath.Length == 0 ? t.name : parentPath + "/" + t.name;
         foreach (var c in t.GetComponents<Component>())
         {
             string line = c switch

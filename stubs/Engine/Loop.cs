@@ -21,7 +21,12 @@ namespace UnityEngine
         /// <summary>Clears the scene, time and input, so a new scene can be built.</summary>
         public static void Reset()
         {
-            foreach (var go in Objects) go.destroyed = true;
+            foreach (var go in Objects)
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) c.destroyed = true;
+            }
+            foreach (var so in Assets) so.destroyed = true;
             Objects.Clear();
             Assets.Clear();
             destroyQueue.Clear();
