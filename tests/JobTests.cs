@@ -248,6 +248,10 @@ public class JobTests : GameTest
         Contains(screen, "text Canvas/Debug/Fps: fps");
         Contains(screen, "DailyGift/DailyGiftTimer: 01:29");
         Contains(screen, "DailyGift: On=False");
+        Run("call UIDebug.ResetData");
+        Assert.Equal(50, Coins);
+        Assert.False(Meta.IsSkinUnlocked(Meta.skins.skins[1]));
+        Assert.True(Meta.CanStartFreeDailyBonus());
 
         Run("call UICoreGame.ChangeDestroyDelay 2", "call UICoreGame.ToggleImmediateDestroy true");
         StartDefault();
