@@ -123,6 +123,7 @@ public class JobTests : GameTest
 
         Run("call UICoreGame.Pause", "call UIPause.Quit", "frames 1");
         Contains(Show(), "menu Canvas/UIRoot/MainMenu\n");
+        Assert.False(Core.Started);
     }
 
     [Fact]

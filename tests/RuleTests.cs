@@ -49,7 +49,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void Scorer_MultipliesScoreByComboAndResetsComboEachTurn()
+    public void Scorer_MultipliesScoreByComboShowsTheComboMessageAndResetsEachTurn()
     {
         StartDefault();
         var scorer = Core.Scorer;
@@ -68,9 +68,12 @@ public class RuleTests : GameTest
         Assert.Equal(2, scorer.PowerCombo);
         Assert.Equal(0.5f, Core.GetPowerComboRatio());
 
-        scorer.NewTurn();
+        Run("drag 0 -3 0 -5", "settle");
+        var screen = Show();
+        Contains(screen, "ComboMessage: Good=trigger");
+        Contains(screen, "ComboText: Good!");
+        Contains(screen, "ComboCount: 3");
         Assert.Equal(1, scorer.Combo);
-        Assert.Equal(30, scorer.Score);
         scorer.ResetPowerCombo();
         Assert.False(Core.HasPowerCombo());
     }
