@@ -278,7 +278,13 @@ namespace UnityEngine
 
     public partial class RectTransform : Transform
     {
-        [field: SerializeField] public Vector2 anchoredPosition { get; set; }
+        /// <summary>Anchors sit at the parent's centre, so this is the local position.</summary>
+        public Vector2 anchoredPosition
+        {
+            get => localPosition;
+            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
+        }
+
         [field: SerializeField] public Vector2 anchorMin { get; set; }
         [field: SerializeField] public Vector2 anchorMax { get; set; }
         [field: SerializeField] public Vector2 sizeDelta { get; set; }
