@@ -50,7 +50,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
-        /// <summary>Components of the type on active objects, or active GameObjects, in creation order.</summary>
+        /// <summary>Components of the type on active objects, or active GameObjects, in creation order; assets are not returned, as in Unity.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var result = new List<T>();
@@ -62,10 +62,6 @@ namespace UnityEngine
                 {
                     if (c is T t && !c.destroyed) result.Add(t);
                 }
-            }
-            foreach (var so in EngineLoop.Assets)
-            {
-                if (so is T t) result.Add(t);
             }
             return result.ToArray();
         }

@@ -149,6 +149,7 @@ namespace UnityEngine
         {
             if (dt <= 0) return;
             var colliders = Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToArray();
+            var bodyOf = colliders.Select(c => c.attachedRigidbody).ToArray();
             var bodies = Object.FindObjectsOfType<Rigidbody2D>();
             foreach (var b in bodies)
             {
@@ -171,7 +172,7 @@ namespace UnityEngine
                     for (int j = i + 1; j < colliders.Length; j++)
                     {
                         Collider2D a = colliders[i], b = colliders[j];
-                        Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                        Rigidbody2D ra = bodyOf[i], rb = bodyOf[j];
                         if (ra == rb || !Contact(a, b, out var n, out float pen)) continue;
                         now.Add((a, b));
                         var relative = (rb?.velocity ?? Vector2.zero) - (ra?.velocity ?? Vector2.zero);
