@@ -65,6 +65,19 @@ public class MetaGameController : MonoBehaviour
         return data;
     }
 
+    /// <summary>
+    /// Skins and backgrounds are owned when the stored inventory counts their category and id.
+    /// </summary>
+    private bool IsUnlocked(PlayerStoredTUCategory category, string id)
+    {
+        return StoredPlayerData.inventory.GetCount(new PlayerStoredTUType(category, id)) > 0;
+    }
+
+    private void Unlock(PlayerStoredTUCategory category, string id)
+    {
+        StoredPlayerData.inventory.SetCount(new PlayerStoredTUType(category, id), 1);
+    }
+
     private void ApplyPlayerData()
     {
         SetCurrentBg();
@@ -200,12 +213,12 @@ public class MetaGameController : MonoBehaviour
 
     public bool IsSkinUnlocked(SkinDef skin)
     {
-        return StoredPlayerData.inventory.GetCount(new PlayerStoredTUType(PlayerStoredTUCategory.SKIN, skin.id)) > 0;
+        return IsUnlocked(PlayerStoredTUCategory.SKIN, skin.id);
     }
 
     public void UnlockSkin(SkinDef skin)
     {
-        StoredPlayerData.inventory.SetCount(new PlayerStoredTUType(PlayerStoredTUCategory.SKIN, skin.id), 1);
+        Unlock(PlayerStoredTUCategory.SKIN, skin.id);
     }
 
     public void EquipSkin(SkinDef skin)
@@ -262,12 +275,12 @@ public class MetaGameController : MonoBehaviour
 
     public bool IsBgUnlocked(BackgroundDef bg)
     {
-        return StoredPlayerData.inventory.GetCount(new PlayerStoredTUType(PlayerStoredTUCategory.BG, bg.id)) > 0;
+        return IsUnlocked(PlayerStoredTUCategory.BG, bg.id);
     }
 
     public void UnlockBg(BackgroundDef bg)
     {
-        StoredPlayerData.inventory.SetCount(new PlayerStoredTUType(PlayerStoredTUCategory.BG, bg.id), 1);
+        Unlock(PlayerStoredTUCategory.BG, bg.id);
     }
 
     public bool CanPurchaseBG(BackgroundDef bg)
