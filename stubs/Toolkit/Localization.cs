@@ -3,9 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace OHM.UnityToolkit.Localization
 {
@@ -22,12 +20,7 @@ namespace OHM.UnityToolkit.Localization
         {
             Key = key;
             string text = key == null ? "" : Table().TryGetValue(key, out var found) ? found : key;
-            var tmp = GetComponent<TMP_Text>();
-            if (tmp != null)
-                tmp.text = text;
-            var txt = GetComponent<Text>();
-            if (tmp == null && txt != null)
-                txt.text = text;
+            UIUtils.SetText(this, text);
         }
 
         private static Dictionary<string, string> Table()

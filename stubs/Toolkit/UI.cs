@@ -8,6 +8,16 @@ namespace OHM.UnityToolkit
 {
     public static class UIUtils
     {
+        /// <summary>Writes into the TMP_Text on the object, or else its UI.Text.</summary>
+        internal static void SetText(Component c, string text)
+        {
+            var tmp = c.GetComponent<TMP_Text>();
+            if (tmp != null)
+                tmp.text = text;
+            else if (c.GetComponent<Text>() is Text txt && txt != null)
+                txt.text = text;
+        }
+
         public static void AlignToWorldPosition(Vector3 world, RectTransform rt)
         {
             rt.position = Camera.main.WorldToScreenPoint(world);
@@ -150,12 +160,7 @@ namespace OHM.UnityToolkit.UI
         private void Display()
         {
             string s = CurrentValue.ToString();
-            var tmp = GetComponent<TMP_Text>();
-            if (tmp != null)
-                tmp.text = s;
-            var txt = GetComponent<Text>();
-            if (tmp == null && txt != null)
-                txt.text = s;
+            UIUtils.SetText(this, s);
         }
     }
 
