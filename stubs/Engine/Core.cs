@@ -120,7 +120,7 @@ namespace UnityEngine
             c.gameObject = this;
             c.name = name;
             components.Add(c);
-            Serialization.FillDefaults(c);
+            // Serialized fields are filled as the object wakes, as after Unity's deserialization.
             if (activeInHierarchy) EngineLoop.Wake(c);
             return c;
         }
