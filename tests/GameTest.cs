@@ -50,12 +50,7 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>What `show` prints now.</summary>
-    protected string Show()
-    {
-        int start = Output.GetStringBuilder().Length;
-        Host.Show();
-        return Output.ToString().Substring(start);
-    }
+    protected string Show() => Printed("show");
 
     /// <summary>What the commands print, from now on.</summary>
     protected string Printed(params string[] lines)
