@@ -96,6 +96,8 @@ public class JobTests : GameTest
 
         Run("call UIGameOver.Restart", "frames 2");
         Assert.True(Core.Started);
+        var numbers = Show().Split('\n').Where(l => l.Contains("/Number: ")).Select(l => l.Substring(l.IndexOf("Ball/") + 5));
+        Assert.Equal(new[] { "GoodBall/Number: 1", "GoodBall/Number: 2", "GoodBall/Number: 2", "GoodBall/Number: 3", "Bomb/Number: 1" }, numbers);
         Assert.Equal(0, Core.GameState.turn);
         Assert.False(Core.GameState.continueUsed);
         ShootAtBomb();

@@ -35,9 +35,10 @@ namespace UnityEngine
             Physics2D.Reset();
         }
 
-        /// <summary>Runs one frame: Start, physics, Update, LateUpdate, then the destroys of the frame.</summary>
+        /// <summary>Runs one frame: the destroys made between frames, Start, physics, Update, LateUpdate, then the destroys of the frame.</summary>
         public static void RunFrame(float dt)
         {
+            ProcessDestroys();
             Time.Advance(dt);
             Input.BeginFrame();
             foreach (var c in LiveComponents())
