@@ -107,9 +107,17 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Pause_ResumeByBackKeyRestartQuitAndAutoPause()
+    public void Pause_BackKeyResumesKeepsScreensClosesShopsThenRestartQuitAndAutoPause()
     {
+        Run("key escape");
+        Contains(Show(), "menu Canvas/UIRoot/MainMenu\n");
+        Run("call UIMainMenu.OpenShop", "frames 1", "key escape");
+        var screen = Show();
+        Contains(screen, "menu Canvas/UIRoot/MainMenu\n");
+        Assert.DoesNotContain("menu Canvas/UIRoot/SkinShop", screen);
         StartDefault();
+        Run("key escape");
+        Contains(Show(), "menu Canvas/UIRoot/CoreGameUI\n");
         Run("call UICoreGame.Pause", "frames 1");
         Contains(Show(), "menu Canvas/UIRoot/Pause\n");
         Assert.Equal(0, Time.timeScale);

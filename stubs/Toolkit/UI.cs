@@ -54,6 +54,9 @@ namespace OHM.UnityToolkit.UI
         [SerializeField]
         protected Animator animator;
         public GameObject toEnableOnShow;
+        /// <summary>Whether back hides this menu; a scene turns it off for the screens back must leave shown.</summary>
+        [SerializeField]
+        private bool hideOnBack = true;
 
         public bool IsShown => toEnableOnShow.activeSelf;
 
@@ -72,11 +75,11 @@ namespace OHM.UnityToolkit.UI
         }
 
         /// <summary>
-        /// Back hides a shown menu and reports it handled; a hidden menu leaves it to others.
+        /// Back hides a shown menu that hides on back and reports it handled; any other menu leaves it to others.
         /// </summary>
         public virtual bool OnBack()
         {
-            if (!IsShown)
+            if (!IsShown || !hideOnBack)
                 return false;
             Hide();
             return true;
