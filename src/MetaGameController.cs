@@ -49,6 +49,8 @@ public class MetaGameController : MonoBehaviour
 
         coreGame.Scorer.onScore.AddListener(OnScore);
         coreGame.onGameEnded.AddListener(OnGameEnded);
+        // A game starts and is quit on the saved background, never on an armed shot's fire colour.
+        coreGame.onGameStarted.AddListener(SetCurrentBg);
         gachaGameMode.onGachaResult.AddListener(OnGachaResult);
     }
 
@@ -162,6 +164,7 @@ public class MetaGameController : MonoBehaviour
     public void Quit()
     {
         coreGame.Quit();
+        SetCurrentBg();
         onGameExited.Invoke();
     }
 

@@ -144,6 +144,22 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void PowerShot_ArmedGameRestartedOrQuitGoesBackToTheSavedBackground()
+    {
+        const string fire = "sprite CoreGame/Background: bg_felt #FF591AFF", saved = "sprite CoreGame/Background: bg_felt #1A8040FF";
+        StartDefault();
+        foreach (var leave in new[] { "call UIPause.Restart", "call UIPause.Quit" })
+        {
+            Core.GameState.inventory.SetCount(CoreGameTUType.POWER_COMBO, Core.GameMode.coreDef.powerComboValue);
+            Run("call UICoreGame.UsePowerCombo", "frames 1");
+            Contains(Show(), fire);
+            Run("call UICoreGame.Pause", leave, "frames 1");
+            Contains(Show(), saved);
+        }
+        Contains(Show(), "menu Canvas/UIRoot/MainMenu\n");
+    }
+
+    [Fact]
     public void Gacha_DrawsDistinctLockedSkinsAndRefillsThePool()
     {
         Run("call UIDebug.Rich");
