@@ -156,6 +156,7 @@ public class HostCommands
                 UIMenuBase m when m.IsShown => "menu " + path,
                 TMP_Text text => "text " + path + ": " + text.text,
                 Text text => "text " + path + ": " + text.text,
+                TextMesh mesh => "text " + path + ": " + mesh.text + " size " + mesh.fontSize + " " + mesh.color,
                 Image image => "image " + path + ": " + (image.sprite == null ? "-" : image.sprite.name) + " " + image.color
                     + (image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : ""),
                 SpriteRenderer sr when sr.enabled => "sprite " + path + ": " + (sr.sprite == null ? "-" : sr.sprite.name) + " " + sr.color + " at " + (Vector2)sr.transform.position,

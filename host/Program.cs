@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Starts the game as the engine would: builds the scene, runs its first frame, then reads commands
-/// from FILE or standard input. Usage: Host [--scene game|benchmark03] [--data DIR] [FILE]
+/// from FILE or standard input. Usage: Host [--scene game|benchmark03|benchmark03-textmesh] [--data DIR] [FILE]
 /// </summary>
 public static class Program
 {
@@ -17,7 +17,7 @@ public static class Program
             else if (args[i] == "--data" && i + 1 < args.Length) Application.persistentDataPath = Path.GetFullPath(args[++i]);
             else file = args[i];
         }
-        if (scene != "game" && scene != "benchmark03")
+        if (scene != "game" && scene != "benchmark03" && scene != "benchmark03-textmesh")
         {
             Console.Error.WriteLine("unknown scene: " + scene);
             return 2;

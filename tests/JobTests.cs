@@ -319,5 +319,7 @@ public class JobTests : GameTest
 
         Load("benchmark03");
         Assert.Equal(12, Count(Show(), ": @"));
+        Load("benchmark03-textmesh");
+        Assert.Equal(12, Count(Show(), ": @ size 96 #FFFF00FF"));
     }
 }
