@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public string name { get; set; }
 
-        public int GetInstanceID() => instanceId;
-
         private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
         public static bool operator ==(Object a, Object b)
@@ -41,12 +39,7 @@ namespace UnityEngine
             if (obj) EngineLoop.QueueDestroy(obj);
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Instantiate(original, null, null, null);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Instantiate(original, parent, null, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => Cloner.Instantiate(original, parent, position, rotation);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Instantiate(original, parent);
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
@@ -166,7 +159,6 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
@@ -177,16 +169,7 @@ namespace UnityEngine
     {
         [SerializeField] private bool isEnabled = true;
 
-        public bool enabled
-        {
-            get => isEnabled;
-            set
-            {
-                if (isEnabled == value) return;
-                isEnabled = value;
-                if (gameObject.activeInHierarchy && awoken) EngineLoop.Call(this, value ? "OnEnable" : "OnDisable");
-            }
-        }
+        public bool enabled => isEnabled;
 
         public bool isActiveAndEnabled => isEnabled && gameObject.activeInHierarchy;
     }
@@ -242,11 +225,7 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
         }
 
-        public Transform parent
-        {
-            get => parentValue;
-            set => SetParent(value, true);
-        }
+        public Transform parent => parentValue;
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -265,21 +244,13 @@ namespace UnityEngine
             EngineLoop.ActivationChanged(gameObject, was);
         }
 
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
-
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
     public partial class RectTransform : Transform
     {
         /// <summary>Anchors sit at the parent's centre, so this is the local position.</summary>
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
+        public Vector2 anchoredPosition => localPosition;
 
         [field: SerializeField] public Vector2 anchorMin { get; set; }
         [field: SerializeField] public Vector2 anchorMax { get; set; }
@@ -288,7 +259,7 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } }
     [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public readonly string menuItem; public ContextMenu(string itemName) { menuItem = itemName; } }

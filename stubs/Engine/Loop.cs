@@ -92,10 +92,7 @@ namespace UnityEngine
 
         internal static void ActivationChanged(GameObject go, bool was)
         {
-            bool now = go.activeInHierarchy;
-            if (was == now) return;
-            if (now) Activate(go);
-            else Deactivate(go);
+            if (!was && go.activeInHierarchy) Activate(go);
         }
 
         private static void Activate(GameObject go)
@@ -107,18 +104,6 @@ namespace UnityEngine
                 else if (c is Behaviour b && b.enabled) Call(c, "OnEnable");
             }
             foreach (var child in go.transform.children.ToArray()) Activate(child.gameObject);
-        }
-
-        private static void Deactivate(GameObject go)
-        {
-            foreach (var c in go.components.ToArray())
-            {
-                if (c.awoken && c is Behaviour b && b.enabled) Call(c, "OnDisable");
-            }
-            foreach (var child in go.transform.children.ToArray())
-            {
-                if (child.gameObject.active) Deactivate(child.gameObject);
-            }
         }
 
         internal static void QueueDestroy(Object obj) => destroyQueue.Add(obj);
@@ -139,14 +124,11 @@ namespace UnityEngine
             if (o is Transform t) o = t.gameObject;
             if (o is GameObject go)
             {
-                if (go.activeInHierarchy) Deactivate(go);
                 DestroyTree(go);
                 go.transform.parentValue?.children.Remove(go.transform);
             }
             else if (o is Component c)
             {
-                if (IsRunning(c) && c.awoken && c is Behaviour) Call(c, "OnDisable");
-                if (c.awoken) Call(c, "OnDestroy");
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
             }
@@ -159,11 +141,7 @@ namespace UnityEngine
         private static void DestroyTree(GameObject go)
         {
             foreach (var child in go.transform.children.ToArray()) DestroyTree(child.gameObject);
-            foreach (var c in go.components)
-            {
-                if (c.awoken) Call(c, "OnDestroy");
-                c.destroyed = true;
-            }
+            foreach (var c in go.components) c.destroyed = true;
             go.destroyed = true;
             Objects.Remove(go);
         }
@@ -213,7 +191,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float timeScale { get; set; } = 1;
-        public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
@@ -221,20 +198,17 @@ namespace UnityEngine
             deltaTime = dt * timeScale;
             time += deltaTime;
             unscaledTime += dt;
-            frameCount++;
         }
 
         internal static void Reset()
         {
             deltaTime = unscaledDeltaTime = time = unscaledTime = 0;
             timeScale = 1;
-            frameCount = 0;
         }
     }
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
     }
 
@@ -281,7 +255,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarning(object message) => Log("Warning: " + message);
         public static void LogError(object message) => Log("Error: " + message);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e) => LogError(e);
@@ -306,8 +279,6 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        English = 10,
-        French = 14,
         Unknown = 42,
     }
 }

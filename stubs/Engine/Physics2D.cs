@@ -15,7 +15,6 @@ namespace UnityEngine
     public partial class PhysicsMaterial2D : Object
     {
         [field: SerializeField] public float bounciness { get; set; }
-        [field: SerializeField] public float friction { get; set; }
     }
 
     public partial class Rigidbody2D : Component
@@ -70,11 +69,7 @@ namespace UnityEngine
     public partial class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Vector2 relativeVelocity { get; internal set; }
     }
 
     public static partial class Physics2D
@@ -156,7 +151,7 @@ namespace UnityEngine
                 b.velocity += b.force / b.mass * dt;
                 b.force = Vector2.zero;
             }
-            var events = new List<(Collider2D a, Collider2D b, Vector2 relative)>();
+            var events = new List<(Collider2D a, Collider2D b)>();
             int steps = Math.Max(1, (int)Math.Ceiling(dt / MaxStep));
             float h = dt / steps;
             for (int s = 0; s < steps; s++)
@@ -175,14 +170,13 @@ namespace UnityEngine
                         Rigidbody2D ra = bodyOf[i], rb = bodyOf[j];
                         if (ra == rb || !Contact(a, b, out var n, out float pen)) continue;
                         now.Add((a, b));
-                        var relative = (rb?.velocity ?? Vector2.zero) - (ra?.velocity ?? Vector2.zero);
-                        if (!touching.Contains((a, b))) events.Add((a, b, relative));
+                        if (!touching.Contains((a, b))) events.Add((a, b));
                         if (!a.isTrigger && !b.isTrigger) Resolve(ra, rb, n, pen, Math.Max(a.Bounciness, b.Bounciness));
                     }
                 }
                 touching = now;
             }
-            foreach (var (a, b, relative) in events)
+            foreach (var (a, b) in events)
             {
                 if (a.isTrigger || b.isTrigger)
                 {
@@ -191,8 +185,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Send(a, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a, relativeVelocity = relative });
-                    Send(b, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b, relativeVelocity = -relative });
+                    Send(a, "OnCollisionEnter2D", new Collision2D { collider = b });
+                    Send(b, "OnCollisionEnter2D", new Collision2D { collider = a });
                 }
             }
         }

@@ -48,8 +48,6 @@ namespace UnityEngine
     public partial class Gradient
     {
         public Color color = Color.white;
-
-        public Color Evaluate(float time) => color;
     }
 
     [Serializable]
@@ -91,7 +89,6 @@ namespace UnityEngine
         public readonly Dictionary<string, object> Parameters = new Dictionary<string, object>();
 
         public void SetBool(string name, bool value) => Parameters[name] = value;
-        public bool GetBool(string name) => Parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetTrigger(string name) => Parameters[name] = "trigger";
     }
 
@@ -181,7 +178,6 @@ namespace UnityEngine
 
     public enum TextAnchor
     {
-        UpperLeft,
         MiddleCenter = 4,
     }
 

@@ -84,7 +84,7 @@ namespace UnityEngine
     /// <summary>Instantiate: the hierarchy is cloned as the serializer does, references inside it remapped.</summary>
     internal static class Cloner
     {
-        public static T Instantiate<T>(T original, Transform parent, Vector3? position, Quaternion? rotation) where T : Object
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             GameObject source = original is Component comp ? comp.gameObject : original as GameObject;
             if (source == null) throw new ArgumentException("Instantiate supports GameObjects and components");
@@ -108,8 +108,6 @@ namespace UnityEngine
             }
             rootClone.transform.parentValue = parent;
             parent?.children.Add(rootClone.transform);
-            if (position.HasValue) rootClone.transform.position = position.Value;
-            if (rotation.HasValue) rootClone.transform.rotation = rotation.Value;
             Register(rootClone);
             EngineLoop.ActivationChanged(rootClone, false);
             return (T)map[original];
@@ -217,8 +215,6 @@ namespace UnityEngine
             => JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
 
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, settings);
     }
 
     public static partial class PlayerPrefs
@@ -246,10 +242,6 @@ namespace UnityEngine
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetString(string key, string value) => Values[key] = value;
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
-        public static void SetInt(string key, int value) => Values[key] = value.ToString();
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
 
         public static void Save()
         {

@@ -16,8 +16,6 @@ namespace UnityEngine.Events
         [NonSerialized] protected List<TAction> listeners = new List<TAction>();
 
         public void AddListener(TAction call) => (listeners ??= new List<TAction>()).Add(call);
-        public void RemoveListener(TAction call) => listeners?.Remove(call);
-        public void RemoveAllListeners() => listeners?.Clear();
         protected TAction[] Calls => listeners?.ToArray() ?? new TAction[0];
     }
 
@@ -74,29 +72,11 @@ namespace UnityEngine.UI
 
     public partial class Button : Selectable
     {
-        [Serializable] public class ButtonClickedEvent : Events.UnityEvent { }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
     public partial class Toggle : Selectable
     {
-        [Serializable] public class ToggleEvent : Events.UnityEvent<bool> { }
-
-        [SerializeField] private bool value;
-        public ToggleEvent onValueChanged = new ToggleEvent();
-
-        /// <summary>A change tells the onValueChanged listeners, as in Unity.</summary>
-        public bool isOn
-        {
-            get => value;
-            set
-            {
-                if (this.value == value) return;
-                this.value = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        [field: SerializeField] public bool isOn { get; set; }
     }
 }
 

@@ -7,8 +7,6 @@ namespace OHM.UnityToolkit.Ads
     public enum VideoAdResult
     {
         Success,
-        Skipped,
-        Failed,
     }
 
     public class VideoAdsController : MonoBehaviour

@@ -6,8 +6,7 @@ namespace UnityEngine.Purchasing
 {
     public enum PurchaseFailureReason
     {
-        PaymentDeclined,
-        Unknown
+        PaymentDeclined
     }
 
     public class ProductDefinition

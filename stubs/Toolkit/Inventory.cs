@@ -102,10 +102,5 @@ namespace OHM.UnityToolkit.Inventory
         {
             return HashCode.Combine(category, id ?? "");
         }
-
-        public override string ToString()
-        {
-            return string.IsNullOrEmpty(id) ? category.ToString() : category + ":" + id;
-        }
     }
 }

@@ -11,14 +11,11 @@ namespace OHM.UnityToolkit.Localization
     {
         private static Dictionary<string, string> table;
 
-        public string Key { get; private set; }
-
         /// <summary>
         /// Shows the table's text for the key, or the key itself when the table lacks it.
         /// </summary>
         public void ChangeKey(string key)
         {
-            Key = key;
             string text = key == null ? "" : Table().TryGetValue(key, out var found) ? found : key;
             UIUtils.SetText(this, text);
         }
