@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The game's backdrop: shows the chosen background sprite in the chosen colour, or the fire colour
-/// while a power shot is armed.
+/// The game's backdrop: shows the chosen background sprite in the chosen colour (white without one),
+/// or the fire colour while a power shot is armed.
 /// </summary>
 public class Background : MonoBehaviour
 {
@@ -14,7 +14,7 @@ public class Background : MonoBehaviour
     public void SetBackground(BackgroundDef bg, BackgroundColorDef color)
     {
         spriteRenderer.sprite = bg.sprite;
-        baseColor = color.color;
+        baseColor = color != null ? color.color : Color.white;
         SetBaseColor();
     }
 

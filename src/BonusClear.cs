@@ -28,11 +28,10 @@ public class BonusClear : Bonus
                     Destroy(ball.gameObject);
                 }
             }
-
-            // This runs once for each ball found, not once per bonus, and the effect is parented
-            // two levels up.
-            clearFx.PlayInstance(transform, transform.parent.parent);
         }
+
+        // Once per bonus; the effect is parented two levels up.
+        clearFx.PlayInstance(transform, transform.parent.parent);
 
     }
     void Start()

@@ -61,14 +61,20 @@ public class GachaGameMode : GameModeBase
     public override void ShootUpdate()
     {
         int count = 0;
+        int leaving = 0;
         GoodBall lastBall = null;
         foreach (GoodBall goodBall in FindObjectsOfType<GoodBall>())
         {
             count++;
             lastBall = goodBall;
+            if (goodBall.GetComponentInParent<Ball>().GetComponentInChildren<BallHitCountDestroyer>().PreDestroyed)
+            {
+                leaving++;
+            }
         }
-        // With zero good balls, lastBall is null and End would fail on it.
-        if (count <= 1)
+        // Balls at zero go together when they hit each other, so once every ball left is leaving the
+        // last one found is the prize, before none is left to end on.
+        if (count == 1 || (count > 1 && leaving == count))
         {
             End(lastBall);
         }

@@ -53,7 +53,7 @@ public class NearBlink : MonoBehaviour
         {
             if (mainBall.IsPowered)
             {
-                ChangeColor(onIfPowered ? defaultColor : blinkColor);
+                if (sprite) ChangeColor(onIfPowered ? defaultColor : blinkColor);
             }
             else
             {

@@ -32,7 +32,7 @@ public class SpawnerController
     public InitialPositions DrawFirst(System.Random random)
     {
         // Without initial spawns the turn counter is not advanced.
-        if (def.initialSpawns == null) return new InitialPositions();
+        if (def.initialSpawns == null || def.initialSpawns.Count == 0) return new InitialPositions();
         
         // The first turn uses a predefined layout and counts as a turn, so later sections see turn
         // 1 after it.

@@ -48,7 +48,10 @@ public class UIMainMenu : UIMenu
         skinButtonImage.sprite = metaGameController.GetCurrentSkin().sprite;
 
         bgButtonImage.sprite = metaGameController.GetCurrentBg().shopImage;
-        bgButtonImage.color = metaGameController.GetCurrentBgColor().color;
+        if (metaGameController.GetCurrentBgColor() != null)
+        {
+            bgButtonImage.color = metaGameController.GetCurrentBgColor().color;
+        }
 
         // "First" is true only while the player has never finished a game.
         animator.SetBool("First", metaGameController.StoredPlayerData.gameCount == 0);
@@ -71,7 +74,7 @@ public class UIMainMenu : UIMenu
     public void StartDailyBOnus()
     {
         OnInteraction("StartDailBonus");
-        if(metaGameController.StartFreeDailyBonus())
+        if(metaGameController.CanStartFreeDailyBonus())
         {
             metaGameController.StartFreeDailyBonus();
             Hide();

@@ -107,7 +107,7 @@ public class UIShopBg : UIMenu
         if (currentSelection != null)
         {
             skinButtonImage.sprite = metaGameController.GetCurrentBg().shopImage;
-            skinButtonImage.color = currentColor.ColorDef.color;
+            if (currentColor != null) skinButtonImage.color = currentColor.ColorDef.color;
         }
 
         // Slot tints read currentColor, so the slot loop is skipped while no colour is selected.
@@ -122,7 +122,7 @@ public class UIShopBg : UIMenu
             }
         }
 
-        if (currentSelection && currentSelection)
+        if (currentSelection && currentColor)
         {
             // Every refresh pushes the selected background and colour, so browsing previews a
             // background even before it is owned.

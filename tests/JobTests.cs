@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using OHM.UnityToolkit;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -60,6 +61,7 @@ public class JobTests : GameTest
         }
         Run("frames 60");
         Contains(Show(), "PowerGauge/UsePower");
+        typeof(NearBlink).GetField("sprite", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Find<NearBlink>(), null);
         Run("call UICoreGame.UsePowerCombo", "frames 1");
         Assert.True(white.GetComponentInChildren<MainBall>().IsPowered);
         Contains(Show(), "sprite CoreGame/Background: bg_felt #FF591AFF");
@@ -69,6 +71,7 @@ public class JobTests : GameTest
         Assert.Null(Find<BadBall>());
         Assert.False(white.GetComponentInChildren<MainBall>().IsPowered);
         Contains(screen, "sprite CoreGame/Background: bg_felt #1A8040FF");
+        Assert.DoesNotContain("NullReferenceException", Output.ToString());
     }
 
     [Fact]
@@ -172,6 +175,12 @@ public class JobTests : GameTest
         var screen = Show();
         Contains(screen, "SkinShop: Visible=True Gacha=True");
         Contains(screen, "SkinShop/CurrentSkin: skin_" + won.id);
+
+        Run("call UIShop.Gacha", "frames 2", "call BallHitCountDestroyer.0.SetHitCount 2", "call BallHitCountDestroyer.1.SetHitCount 1");
+        drawn = Object.FindObjectsOfType<GoodBall>().Select(b => b.GetComponent<SkinTarget>().Skin).ToList();
+        Run("drag 0 -3 0 -5.5", "settle");
+        Assert.Single(drawn, s => Meta.IsSkinUnlocked(s));
+        Contains(Show(), "SkinShop: Visible=True Gacha=True");
     }
 
     [Fact]
@@ -192,12 +201,26 @@ public class JobTests : GameTest
         Contains(screen, "sprite CoreGame/Background: bg_wood #662680FF");
         Contains(screen, "menu Canvas/UIRoot/MainMenu\n");
         Contains(screen, "BgButtonImage: bg_wood_shop #662680FF");
+
+        Saved.currentBgColor = "gone";
+        Meta.SavePlayerData();
+        Load("game");
+        Run("call UIMainMenu.OpenShopBg", "frames 1", "call UIShopBgSlot.0.Select");
+        Contains(Show(), "sprite CoreGame/Background: bg_wood #FFFFFFFF");
+        Run("call UIShopBgColorSlot.1.Select");
+        Contains(Show(), "sprite CoreGame/Background: bg_felt #1A4C99FF");
+        Assert.DoesNotContain("NullReferenceException", Output.ToString());
     }
 
     [Fact]
     public void DailyBonus_FreeOneShotStarsThenCountdownAdAndQuit()
     {
+        int delay = Meta.metaDef.dailyBonusDelaySeconds, starts = 0;
+        Meta.metaDef.dailyBonusDelaySeconds = 1;
+        Core.onGameStarted.AddListener(() => starts++);
         Run("call UIMainMenu.StartDailyBOnus", "frames 1");
+        Assert.Equal(1, starts);
+        Meta.metaDef.dailyBonusDelaySeconds = delay;
         Assert.Same(Meta.dailybonusGameMode, Core.GameMode);
         Run("drag 0 -3 0 -6", "settle");
         var screen = Show();
@@ -216,6 +239,11 @@ public class JobTests : GameTest
         Contains(Printed("call UIPostBonus.AdToStart", "frames 1"), "rewarded video ad plays");
         Assert.True(Core.Started);
         Assert.Same(Meta.dailybonusGameMode, Core.GameMode);
+        int effects = Object.FindObjectsOfType<FX>().Length;
+        var corner = Object.FindObjectsOfType<BonusClear>().First(b => b.transform.position.y > 2.5f).GetComponent<BallHitCountDestroyer>();
+        corner.OnHit(Core.WhiteBall);
+        Run("frames 30");
+        Assert.Equal(effects + 1, Object.FindObjectsOfType<FX>().Length);
         Run("call UICoreGame.Quit", "frames 1");
         Contains(Show(), "menu Canvas/UIRoot/MainMenu\n");
     }

@@ -46,6 +46,11 @@ public class RuleTests : GameTest
         var random = new System.Random(1);
         Assert.Same(layouts[0], spawner.DrawFirst(random));
         Assert.Equal(3, spawner.DrawNexts(random)[0].score);
+
+        def.initialSpawns.Clear();
+        spawner = new SpawnerController(def);
+        Assert.NotNull(spawner.DrawFirst(random));
+        Assert.Equal(1, spawner.DrawNexts(random)[0].score);
     }
 
     [Fact]
