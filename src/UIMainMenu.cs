@@ -48,9 +48,10 @@ public class UIMainMenu : UIMenu
         skinButtonImage.sprite = metaGameController.GetCurrentSkin().sprite;
 
         bgButtonImage.sprite = metaGameController.GetCurrentBg().shopImage;
-        if (metaGameController.GetCurrentBgColor() != null)
+        var bgColor = metaGameController.GetCurrentBgColor();
+        if (bgColor != null)
         {
-            bgButtonImage.color = metaGameController.GetCurrentBgColor().color;
+            bgButtonImage.color = bgColor.color;
         }
 
         // "First" is true only while the player has never finished a game.
