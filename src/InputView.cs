@@ -53,7 +53,7 @@ public class InputView : MonoBehaviour
         }
 
         // The colour tells the player the next shot is powered.
-        ray.colorGradient = coreGameController.HasPowerCombo() ? rayColorPower : rayColorDefault;
+        ray.colorGradient = coreGameController.WhiteBall.GetComponentInChildren<MainBall>().IsPowered ? rayColorPower : rayColorDefault;
 
         var normDir = dir.normalized;
         // Starts refRadius out from the ball centre in the shot direction, so the line begins at

@@ -65,6 +65,17 @@ public class JobTests : GameTest
         Run("call UICoreGame.UsePowerCombo", "frames 1");
         Assert.True(white.GetComponentInChildren<MainBall>().IsPowered);
         Contains(Show(), "sprite CoreGame/Background: bg_felt #FF591AFF");
+        // Held without release, the aim line shows the armed shot; let go at the press point, it is a tap.
+        var press = Camera.main.WorldToScreenPoint(new Vector3(0, -3));
+        Input.mousePosition = press;
+        Input.SetMouseButton(true);
+        Run("frames 1");
+        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(0, -5));
+        Run("frames 1");
+        Contains(Show(), "AimRay: (0.00, -2.65) -> (0.00, -0.65) #FF8000FF");
+        Input.mousePosition = press;
+        Input.SetMouseButton(false);
+        Run("frames 1");
         ShootAtBomb();
         var screen = Show();
         Assert.DoesNotContain("menu Canvas/UIRoot/GameOver", screen);
