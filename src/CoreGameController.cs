@@ -185,8 +185,7 @@ public class CoreGameController : MonoBehaviour
     private Ball SpawnScoreBall(int score, SpecificBall specific)
     {
         Ball ball = SpawnBall(specific, instanceCont);
-        GameObject goodGo = ball.gameObject;
-        BallHitCountDestroyer bhcDestroyer = goodGo.GetComponentInChildren<BallHitCountDestroyer>();
+        BallHitCountDestroyer bhcDestroyer = ball.GetComponentInChildren<BallHitCountDestroyer>();
         bhcDestroyer.SetHitCount(score);
         return ball;
     }
@@ -212,7 +211,7 @@ public class CoreGameController : MonoBehaviour
     }
     public float GetPowerComboRatio()
     {
-        return (float)Scorer.PowerCombo / (float)GameMode.coreDef.powerComboValue;
+        return (float)Scorer.PowerCombo / GameMode.coreDef.powerComboValue;
     }
 
     public void Shoot(Vector3 dir, float ratio)

@@ -56,8 +56,7 @@ public class DailyBonusGameMode : GameModeBase
     /// </summary>
     public override float GetShootForce(float ratio)
     {
-        float force = Mathf.Lerp(coreDef.shotForceMin, coreDef.shotForceMax, ratio);
-        return force;
+        return Mathf.Lerp(coreDef.shotForceMin, coreDef.shotForceMax, ratio);
     }
 
     public override void ShootUpdate()

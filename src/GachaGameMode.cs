@@ -51,8 +51,7 @@ public class GachaGameMode : GameModeBase
 
     public override float GetShootForce(float ratio)
     {
-        float force = Mathf.Lerp(coreDef.shotForceMin, coreDef.shotForceMax, ratio);
-        return force;
+        return Mathf.Lerp(coreDef.shotForceMin, coreDef.shotForceMax, ratio);
     }
 
     /// <summary>

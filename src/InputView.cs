@@ -58,16 +58,16 @@ public class InputView : MonoBehaviour
         var normDir = dir.normalized;
         // Starts refRadius out from the ball centre in the shot direction, so the line begins at
         // the ball edge.
-        var start2 = coreGameController.WhiteBall.transform.position + (normDir * refRadius);
+        var rayStart = coreGameController.WhiteBall.transform.position + (normDir * refRadius);
         // Length scales with the same clamped force ratio used for the shot, capped at
         // rayLenghtMax.
-        var dir2 = normDir * inputController.GetForceRatio(dir) * rayLenghtMax;
-        UpdateRay(ray, start2, dir2);
+        var rayDir = normDir * inputController.GetForceRatio(dir) * rayLenghtMax;
+        UpdateRay(ray, rayStart, rayDir);
 
         // The reference line points back along the drag, away from the touch point.
-        var start3 = touchRef.transform.position - (normDir * refRadius);
-        var dir3 = normDir * -rayRefLenght;
-        UpdateRay(rayRef, start3, dir3);
+        var refStart = touchRef.transform.position - (normDir * refRadius);
+        var refDir = normDir * -rayRefLenght;
+        UpdateRay(rayRef, refStart, refDir);
 
         touchRef.gameObject.SetActive(true);
         rayRef.gameObject.SetActive(true);

@@ -37,11 +37,11 @@ public class SpawnerController
         // The first turn uses a predefined layout and counts as a turn, so later sections see turn
         // 1 after it.
         var ind = random.ListIndex(def.initialSpawns.Count);
-        var trip = def.initialSpawns[ind];
+        var positions = def.initialSpawns[ind];
 
         currentTurn++;
 
-        return trip;
+        return positions;
     }
 
     public List<DrawnBall> DrawNexts(System.Random random)
@@ -99,9 +99,7 @@ public class SpawnerController
     private static int GetTurnsBeforeNextBad(System.Random random, SpawningSection section)
     {
         // Whether maxBadBallTurns is inclusive depends on MinMax.
-        int nextInterval = random.MinMax(section.minBadBallTurns, section.maxBadBallTurns);
-
-        return nextInterval;
+        return random.MinMax(section.minBadBallTurns, section.maxBadBallTurns);
     }
 
     private static DrawnBall DrawBall(System.Random random, DrawBallType type, int coinChance, SpawningSection section)

@@ -247,7 +247,7 @@ public class UICoreGame : UIMenu
     {
         var ratio = metaGameController.coreGame.GetPowerComboRatio();
         powerShotGauge.SetTargetValue(ratio, 0);
-        var isMax = metaGameController.coreGame.GetPowerComboRatio() >= 1;
+        var isMax = ratio >= 1;
         powerShotMaxObj.SetActive(isMax);
         powerShotIncObj.SetActive(!isMax && ratio > 0);
         powerShotActivateObj.SetActive(isMax && metaGameController.coreGame.CanShoot);

@@ -84,7 +84,7 @@ public class UIGameOver : UIMenu
     /// </summary>
     public void Restart()
     {
-        UniqueInstance<AdController>.Instance.DoActionWithAd(() =>
+        AdController.Instance.DoActionWithAd(() =>
         {
             metaGameController.Restart();
         });
@@ -93,7 +93,7 @@ public class UIGameOver : UIMenu
 
     public void Quit()
     {
-        UniqueInstance<AdController>.Instance.DoActionWithAd(() =>
+        AdController.Instance.DoActionWithAd(() =>
         {
             metaGameController.Quit();
         });
