@@ -82,7 +82,8 @@ namespace UnityEngine
         {
             var r = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
             return new Vector3(r.x, r.y, r.z);
-        }    }
+        }
+    }
 
     public static partial class Mathf
     {
@@ -173,5 +174,6 @@ namespace UnityEngine
         private static System.Random random = new System.Random();
 
         /// <summary>min included, max included for floats.</summary>
-        public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);    }
+        public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
+    }
 }

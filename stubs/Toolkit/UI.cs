@@ -162,8 +162,7 @@ namespace OHM.UnityToolkit.UI
 
         private void Display()
         {
-            string s = CurrentValue.ToString();
-            UIUtils.SetText(this, s);
+            UIUtils.SetText(this, CurrentValue.ToString());
         }
     }
 
