@@ -3,7 +3,6 @@ using OHM.UnityToolkit.Localization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using OHM.UnityToolkit;
 
 public class UIGameOver : UIMenu
 {
